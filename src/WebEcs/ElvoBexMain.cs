@@ -74,7 +74,7 @@ namespace WebEcs {
 			DisableIePopupBlocker();
 
 			// handle unhandled user dialogs
-			new AutoDialog.AutoIePopUp(this,ieDriver,"ElvoBex.exe","ElvoBex.vshost.exe");
+			autoIePopUp = new AutoDialog.AutoIePopUp(this,ieDriver,"ElvoBex.exe","ElvoBex.vshost.exe");
 
 			// handle unexpected user aborts
 			new WebEcsBase.CheckForUserAbort(this,ieDriver);

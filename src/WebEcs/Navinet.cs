@@ -115,6 +115,7 @@ namespace WebEcs
 			// iDpiY.
 			int LogicalScreenHeight = NativeWin32.GetDeviceCaps(desktop, 88);
 			int LogicalScreenWidth = NativeWin32.GetDeviceCaps(desktop, 90);
+			g.ReleaseHdc(desktop);
 
 			// Only exactly 120 DPI on both axes selects the larger offsets. 96, 144 or any other
 			// value falls through to the default set, which repeats the field initializers.
@@ -506,7 +507,7 @@ namespace WebEcs
 				else
 				{
 					main.webDriver.SetDropBoxValueInFrameList2(alFrames, main.webScript.sProviderSelectionName, main.sSubmitterId);
-					main.webDriver.SetDropBoxValueInFrameList2(alFrames, main.webScript.sReportTypeSelectionName, main.webScript.sReportTypeJaltetoEraOption);
+					main.webDriver.SetDropBoxValueInFrameList2(alFrames, main.webScript.sReportTypeSelectionName, main.webScript.sReportTypeFplicEraOption);
 				}
 
 				this.Cursor = new Cursor(Cursor.Current.Handle);
@@ -564,7 +565,7 @@ namespace WebEcs
 				}
 				else
 				{
-					sReportType = main.webScript.sReportTypeJaltetoEraOption;
+					sReportType = main.webScript.sReportTypeFplicEraOption;
 				}
 
 				// Cleared first so that a Count of 0 in Automate means nothing was listed on this
@@ -748,7 +749,7 @@ namespace WebEcs
 				// Wait for the listing to reload (10 Seconds)
 				System.Threading.Thread.Sleep(10000);
 			}
-			// Clearing bHMO makes SearchForReports and GenerateDownloadFileList use the Jalteto
+			// Clearing bHMO makes SearchForReports and GenerateDownloadFileList use the FPLIC
 			// report type for the second pass.
 			main.bHMO = false;
 
