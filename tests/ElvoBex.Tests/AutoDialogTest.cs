@@ -1,0 +1,89 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using WebEcs;
+using Xunit;
+
+namespace ElvoBex.Tests {
+
+	public class AutoDialogTest : IDisposable {
+
+		private readonly WorkingFolder wfFolder = new WorkingFolder();
+		private readonly WebEcsBase main = new WebEcsBase();
+
+		public void Dispose() {
+			wfFolder.Dispose();
+		}
+
+		[Fact]
+		public void AutomateDialogButtonExClicksTheNamedButtonOnTheFormsThreadBeforeItReturns() {
+			int iClicks = 0;
+			int iHandlerThread = 0;
+			Form fWindow = null;
+			ManualResetEvent mreShown = new ManualResetEvent(false);
+			Thread tForm = new Thread(() => {
+				fWindow = new Form();
+				fWindow.Text = "WebViewer";
+				Button bSearch = new Button();
+				bSearch.Text = "Search";
+				bSearch.Click += delegate {
+					Thread.Sleep(300);
+					iHandlerThread = Thread.CurrentThread.ManagedThreadId;
+					iClicks++;
+				};
+				fWindow.Controls.Add(bSearch);
+				fWindow.Shown += delegate { mreShown.Set(); };
+				Application.Run(fWindow);
+			});
+			tForm.SetApartmentState(ApartmentState.STA);
+			tForm.Start();
+			Assert.True(mreShown.WaitOne(30000), "the form was not shown");
+
+			AutoDialog autoDialog = new AutoDialog(main);
+			autoDialog.AutomateDialogButtonEx("WebViewer", "Search");
+			Assert.Equal(1, iClicks);
+			Assert.Equal(tForm.ManagedThreadId, iHandlerThread);
+
+			autoDialog.AutomateDialogButtonEx("WebViewer", "List");
+			autoDialog.AutomateDialogButtonEx("Other", "Search");
+			Assert.Equal(1, iClicks);
+			Assert.Contains("Could not find button 'List' on window 'WebViewer'", wfFolder.Read("c:\\norrimex\\ecs\\EcsCapture.xml"));
+
+			fWindow.Invoke(new MethodInvoker(fWindow.Close));
+			Assert.True(tForm.Join(10000));
+		}
+
+		[Fact]
+		public void AutoFileDownloadSeesANewMatchingFileWithinItsTimeLimit() {
+			string sDownload = Directory.CreateDirectory(wfFolder.File("download")).FullName;
+			File.WriteAllText(Path.Combine(sDownload, "remit-01042008.txt"), "downloaded before");
+			AutoDialog.AutoIePopUp autoIePopUp = new AutoDialog.AutoIePopUp(main, null, "ElvoBex.exe", "ElvoBex.vshost.exe");
+			new Thread(() => {
+				Thread.Sleep(1500);
+				File.WriteAllText(Path.Combine(sDownload, "remit-01052008.txt"), "report");
+			}).Start();
+
+			Stopwatch swWait = Stopwatch.StartNew();
+			AutoDialog.AutoFileDownload autoFileDownload = new AutoDialog.AutoFileDownload(main, autoIePopUp, sDownload, "-01052008", "-01052008", 20, 1);
+			Assert.True(autoFileDownload.FileDownloaded);
+			Assert.InRange(swWait.Elapsed.TotalSeconds, 1, 10);
+		}
+
+		[Fact]
+		public void AutoFileDownloadGivesUpOnOldOrOtherFilesAtItsTimeLimit() {
+			string sDownload = Directory.CreateDirectory(wfFolder.File("download")).FullName;
+			File.WriteAllText(Path.Combine(sDownload, "remit-01052008.txt"), "counted in an earlier download");
+			AutoDialog.AutoIePopUp autoIePopUp = new AutoDialog.AutoIePopUp(main, null, "ElvoBex.exe", "ElvoBex.vshost.exe");
+
+			// The matching file is no more than the files already downloaded.
+			Assert.False(new AutoDialog.AutoFileDownload(main, autoIePopUp, sDownload, "-01052008", "-01052008", 1, 1).FileDownloaded);
+			// A new file, but not the one looked for.
+			Assert.False(new AutoDialog.AutoFileDownload(main, autoIePopUp, sDownload, "-01062008", "-01062008", 1, 0).FileDownloaded);
+			Assert.Contains("File '-01062008' was not downloaded within 1 seconds", wfFolder.Read("c:\\norrimex\\ecs\\EcsCapture.xml"));
+		}
+
+	}
+
+}
