@@ -3,8 +3,11 @@
  * for Mono on X11. ElvoBex.exe.config maps gdi32.dll and user32.dll to this library. Each function
  * does on the X display what Windows does where X can: GetDeviceCaps gives the screen's DPI,
  * mouse_event clicks at the pointer through XTest, FindWindow and FindWindowEx find windows by
- * title, GetWindowThreadProcessId reads the window's _NET_WM_PID, and SendMessage's BM_CLICK clicks
- * the window's centre. Otherwise each answers as Windows does when there is no such window: 0.
+ * title (FindWindowEx also one level further down, where Mono puts a form's controls inside its
+ * client window), GetWindowThreadProcessId reads the window's _NET_WM_PID or, where Mono's windows
+ * have none, asks the X-Resource extension which process owns the window, and SendMessage's
+ * BM_CLICK clicks the window's centre. Otherwise each answers as Windows does when there is no
+ * such window: 0.
  * Windows' class names have no X counterpart, so they are not compared.
  */
 #include <pthread.h>
@@ -14,6 +17,7 @@
 #include <X11/Xlib.h>
 #include <X11/Xatom.h>
 #include <X11/extensions/XTest.h>
+#include <X11/extensions/XRes.h>
 
 #define LOGPIXELSX	88
 #define LOGPIXELSY	90
@@ -117,7 +121,7 @@ void *FindWindowEx(void *parent, void *after, const char *class_name, const char
 	Display *d = begin();
 	Window w = 0;
 	if (d && title)
-		w = find_child(d, parent ? (Window)(uintptr_t)parent : DefaultRootWindow(d), (Window)(uintptr_t)after, title, 1);
+		w = find_child(d, parent ? (Window)(uintptr_t)parent : DefaultRootWindow(d), (Window)(uintptr_t)after, title, 2);
 	end();
 	return (void *)(uintptr_t)w;
 }
@@ -130,11 +134,18 @@ int GetWindowThreadProcessId(void *window, int *process_id)
 	int format, pid = 0;
 	unsigned long items, left;
 	unsigned char *data = NULL;
+	XResClientIdSpec spec = { (XID)(uintptr_t)window, XRES_CLIENT_ID_PID_MASK };
+	XResClientIdValue *ids = NULL;
+	long id_count = 0;
 	if (d && window && XGetWindowProperty(d, (Window)(uintptr_t)window, XInternAtom(d, "_NET_WM_PID", False), 0, 1,
 			False, XA_CARDINAL, &type, &format, &items, &left, &data) == Success && data && items == 1)
 		pid = (int)*(unsigned long *)data;
 	if (data)
 		XFree(data);
+	if (d && window && !pid && XResQueryClientIds(d, 1, &spec, &id_count, &ids) == Success && id_count > 0 && XResGetClientPid(&ids[0]) > 0)
+		pid = XResGetClientPid(&ids[0]);
+	if (ids)
+		XResClientIdsDestroy(id_count, ids);
 	end();
 	if (process_id)
 		*process_id = pid;

@@ -56,6 +56,41 @@ namespace ElvoBex.Tests {
 		}
 
 		[Fact]
+		public void AutoIePopUpPressesThePopUpsOfItsOwnProcessOnly() {
+			int iClicks = 0;
+			Form fPopUp = null;
+			ManualResetEvent mreShown = new ManualResetEvent(false);
+			Thread tForm = new Thread(() => {
+				fPopUp = new Form();
+				fPopUp.Text = "Security Alert";
+				Button bOk = new Button();
+				bOk.Text = "OK";
+				bOk.Click += delegate { iClicks++; };
+				fPopUp.Controls.Add(bOk);
+				fPopUp.Shown += delegate { mreShown.Set(); };
+				Application.Run(fPopUp);
+			});
+			tForm.SetApartmentState(ApartmentState.STA);
+			tForm.Start();
+			Assert.True(mreShown.WaitOne(30000), "the popup was not shown");
+
+			new AutoDialog.AutoIePopUp(main, null, "iexplore.exe", "other.exe");
+			Thread.Sleep(3000);
+			Assert.Equal(0, iClicks);
+
+			new AutoDialog.AutoIePopUp(main, null, Process.GetCurrentProcess().ProcessName + ".exe", "other.exe");
+			Stopwatch swWait = Stopwatch.StartNew();
+			while (iClicks == 0 && swWait.Elapsed.TotalSeconds < 10)
+				Thread.Sleep(200);
+			Assert.True(iClicks > 0, "the popup's OK was not pressed");
+			Assert.Contains("Pressed 'OK' on popup 'Security Alert'", wfFolder.Read("c:\\norrimex\\ecs\\EcsCapture.xml"));
+			Assert.Equal("", wfFolder.Read("c:\\norrimex\\ecs\\EcsError.txt"));
+
+			fPopUp.Invoke(new MethodInvoker(fPopUp.Close));
+			Assert.True(tForm.Join(10000));
+		}
+
+		[Fact]
 		public void AutoFileDownloadSeesANewMatchingFileWithinItsTimeLimit() {
 			string sDownload = Directory.CreateDirectory(wfFolder.File("download")).FullName;
 			File.WriteAllText(Path.Combine(sDownload, "remit-01042008.txt"), "downloaded before");
