@@ -17,29 +17,39 @@ namespace ElvoBex.Tests {
 			wfFolder.Dispose();
 		}
 
-		[Fact]
-		public void AutomateDialogButtonExClicksTheNamedButtonOnTheFormsThreadBeforeItReturns() {
-			int iClicks = 0;
-			int iHandlerThread = 0;
+		/// <summary>
+		/// Shows a form with this title and button on its own STA thread and message loop, as the
+		/// agent shows its forms.
+		/// </summary>
+		private static Form ShowForm(string sTitle, Button bButton, out Thread tForm) {
 			Form fWindow = null;
 			ManualResetEvent mreShown = new ManualResetEvent(false);
-			Thread tForm = new Thread(() => {
+			tForm = new Thread(() => {
 				fWindow = new Form();
-				fWindow.Text = "WebViewer";
-				Button bSearch = new Button();
-				bSearch.Text = "Search";
-				bSearch.Click += delegate {
-					Thread.Sleep(300);
-					iHandlerThread = Thread.CurrentThread.ManagedThreadId;
-					iClicks++;
-				};
-				fWindow.Controls.Add(bSearch);
+				fWindow.Text = sTitle;
+				fWindow.Controls.Add(bButton);
 				fWindow.Shown += delegate { mreShown.Set(); };
 				Application.Run(fWindow);
 			});
 			tForm.SetApartmentState(ApartmentState.STA);
 			tForm.Start();
-			Assert.True(mreShown.WaitOne(30000), "the form was not shown");
+			Assert.True(mreShown.WaitOne(30000), "the form '" + sTitle + "' was not shown");
+			return fWindow;
+		}
+
+		[Fact]
+		public void AutomateDialogButtonExClicksTheNamedButtonOnTheFormsThreadBeforeItReturns() {
+			int iClicks = 0;
+			int iHandlerThread = 0;
+			Button bSearch = new Button();
+			bSearch.Text = "Search";
+			bSearch.Click += delegate {
+				Thread.Sleep(300);
+				iHandlerThread = Thread.CurrentThread.ManagedThreadId;
+				iClicks++;
+			};
+			Thread tForm;
+			Form fWindow = ShowForm("WebViewer", bSearch, out tForm);
 
 			AutoDialog autoDialog = new AutoDialog(main);
 			autoDialog.AutomateDialogButtonEx("WebViewer", "Search");
@@ -58,21 +68,11 @@ namespace ElvoBex.Tests {
 		[Fact]
 		public void AutoIePopUpPressesThePopUpsOfItsOwnProcessOnly() {
 			int iClicks = 0;
-			Form fPopUp = null;
-			ManualResetEvent mreShown = new ManualResetEvent(false);
-			Thread tForm = new Thread(() => {
-				fPopUp = new Form();
-				fPopUp.Text = "Security Alert";
-				Button bOk = new Button();
-				bOk.Text = "OK";
-				bOk.Click += delegate { iClicks++; };
-				fPopUp.Controls.Add(bOk);
-				fPopUp.Shown += delegate { mreShown.Set(); };
-				Application.Run(fPopUp);
-			});
-			tForm.SetApartmentState(ApartmentState.STA);
-			tForm.Start();
-			Assert.True(mreShown.WaitOne(30000), "the popup was not shown");
+			Button bOk = new Button();
+			bOk.Text = "OK";
+			bOk.Click += delegate { iClicks++; };
+			Thread tForm;
+			Form fPopUp = ShowForm("Security Alert", bOk, out tForm);
 
 			new AutoDialog.AutoIePopUp(main, null, "iexplore.exe", "other.exe");
 			Thread.Sleep(3000);
