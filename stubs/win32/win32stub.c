@@ -142,8 +142,8 @@ int GetWindowThreadProcessId(void *window, int *process_id)
 		pid = (int)*(unsigned long *)data;
 	if (data)
 		XFree(data);
-	if (d && window && !pid && XResQueryClientIds(d, 1, &spec, &id_count, &ids) == Success && id_count > 0 && XResGetClientPid(&ids[0]) > 0)
-		pid = XResGetClientPid(&ids[0]);
+	if (d && window && !pid && XResQueryClientIds(d, 1, &spec, &id_count, &ids) == Success && id_count > 0 && (pid = XResGetClientPid(&ids[0])) < 0)
+		pid = 0;
 	if (ids)
 		XResClientIdsDestroy(id_count, ids);
 	end();
