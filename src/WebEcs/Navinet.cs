@@ -116,6 +116,7 @@ namespace WebEcs
 			int LogicalScreenHeight = NativeWin32.GetDeviceCaps(desktop, 88);
 			int LogicalScreenWidth = NativeWin32.GetDeviceCaps(desktop, 90);
 			g.ReleaseHdc(desktop);
+			g.Dispose();
 
 			// Only exactly 120 DPI on both axes selects the larger offsets. 96, 144 or any other
 			// value falls through to the default set, which repeats the field initializers.
