@@ -62,20 +62,22 @@ namespace WebEcs
             // A missing file is not an error. The defaults stay in place.
             if (System.IO.File.Exists(ELVOBEX_SCRIPT_FILE))
             {
-                System.Xml.XmlTextReader xtrReader = new System.Xml.XmlTextReader(ELVOBEX_SCRIPT_FILE);
-                // With no resolver, references to external DTDs or entities in the file are not
-                // fetched.
-                xtrReader.XmlResolver = null;
-                // The first node is consumed without being checked, so a setting element placed
-                // first in the file would be skipped.
-                xtrReader.Read();
-                while (xtrReader.Read())
+                using (System.Xml.XmlTextReader xtrReader = new System.Xml.XmlTextReader(ELVOBEX_SCRIPT_FILE))
                 {
-                    // IsStartElement moves past whitespace, comments and declarations, so only
-                    // element start tags reach ProcessXmlElement.
-                    if (xtrReader.IsStartElement())
+                    // With no resolver, references to external DTDs or entities in the file are not
+                    // fetched.
+                    xtrReader.XmlResolver = null;
+                    // The first node is consumed without being checked, so a setting element placed
+                    // first in the file would be skipped.
+                    xtrReader.Read();
+                    while (xtrReader.Read())
                     {
-                        ProcessXmlElement(xtrReader);
+                        // IsStartElement moves past whitespace, comments and declarations, so only
+                        // element start tags reach ProcessXmlElement.
+                        if (xtrReader.IsStartElement())
+                        {
+                            ProcessXmlElement(xtrReader);
+                        }
                     }
                 }
             }
