@@ -204,7 +204,7 @@ namespace WebEcs {
 
 											else if (bFileDate == true) {
 												// look for the file link of this group of file links
-												string sSearchText = "btnSelect";
+												string sSearchText = "btnSelect('i";
 												// Only the first select link after a date cell is
 												// recorded; the reset below makes later links wait
 												// for another date cell.
@@ -213,7 +213,7 @@ namespace WebEcs {
 													string sHtmlSource	= sOuterHTML;
 													// The file id is the text between btnSelect('i and
 													// the next '), e.g. btnSelect('iABC') gives ABC.
-													int iPos			= sHtmlSource.IndexOf("btnSelect('i");
+													int iPos			= sHtmlSource.ToUpper().IndexOf(sSearchText.ToUpper(), StringComparison.Ordinal);
 													string sSubString	= sHtmlSource.Substring(iPos + "btnSelect('i".Length);
 													int iPos2			= sSubString.IndexOf("')");
 													string sFile		= sSubString.Substring(0, iPos2);
@@ -382,11 +382,11 @@ namespace WebEcs {
 
 											else if (bFileDate == true) {
 												// look for the file link of this group of file links
-												string sSearchText = "btnSelect";
+												string sSearchText = "btnSelect('i";
 												if (sOuterHTML != null && sOuterHTML.ToUpper().Contains(sSearchText.ToUpper())) {
 													// retrieve the file from the select link
 													string sHtmlSource	= sOuterHTML;
-													int iPos			= sHtmlSource.IndexOf("btnSelect('i");
+													int iPos			= sHtmlSource.ToUpper().IndexOf(sSearchText.ToUpper(), StringComparison.Ordinal);
 													string sSubString	= sHtmlSource.Substring(iPos + "btnSelect('i".Length);
 													int iPos2			= sSubString.IndexOf("')");
 													string sFile		= sSubString.Substring(0, iPos2);
