@@ -110,17 +110,15 @@ namespace WebEcs
 
 			Graphics g = Graphics.FromHwnd(IntPtr.Zero);
 			IntPtr desktop = g.GetHdc();
-			// GDI index 88 is LOGPIXELSX and 90 is LOGPIXELSY. Despite their names, these hold the
-			// horizontal and vertical DPI, which is why the capture log labels them iDpiX and
-			// iDpiY.
-			int LogicalScreenHeight = NativeWin32.GetDeviceCaps(desktop, 88);
-			int LogicalScreenWidth = NativeWin32.GetDeviceCaps(desktop, 90);
+			// GDI index 88 is LOGPIXELSX and 90 is LOGPIXELSY: the horizontal and vertical DPI.
+			int iDpiX = NativeWin32.GetDeviceCaps(desktop, 88);
+			int iDpiY = NativeWin32.GetDeviceCaps(desktop, 90);
 			g.ReleaseHdc(desktop);
 			g.Dispose();
 
 			// Only exactly 120 DPI on both axes selects the larger offsets. 96, 144 or any other
 			// value falls through to the default set, which repeats the field initializers.
-			if (LogicalScreenHeight == 120 && LogicalScreenWidth == 120)
+			if (iDpiX == 120 && iDpiY == 120)
 			{
 				iTransactionPageButtonX = 100;
 				iTransactionPageButtonY = 265;
@@ -179,8 +177,8 @@ namespace WebEcs
 				iLogOffY = 40;
 			}
 
-			main.WriteCaptureFile("iDpiX = " + LogicalScreenHeight 
-						   + ", iDpiY = " + LogicalScreenWidth + "", 0);
+			main.WriteCaptureFile("iDpiX = " + iDpiX 
+						   + ", iDpiY = " + iDpiY + "", 0);
 
 			main.WriteCaptureFile("iTransactionPageButtonX = " + iTransactionPageButtonX 
 						   + ", iTransactionPageButtonY = " + iTransactionPageButtonY + "", 0);
