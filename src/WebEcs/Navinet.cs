@@ -596,8 +596,7 @@ namespace WebEcs
 			// 0 would click 25 pixels above the first row.
 			int iTopDiff = (main.iViewerFileNumber - 1) * 25;
 			this.Cursor       = new Cursor(Cursor.Current.Handle);
-			Point p           = Location;
-			Cursor.Position   = new Point(p.X + iSelectButtonX, Location.Y + iSelectButtonY + iTopDiff);
+			Cursor.Position   = new Point(Location.X + iSelectButtonX, Location.Y + iSelectButtonY + iTopDiff);
 			Cursor.Clip       = new System.Drawing.Rectangle (Location, Size);
 
 			NativeWin32.mouse_event(NativeWin32.MouseEventFlags.LEFTDOWN | NativeWin32.MouseEventFlags.LEFTUP, 
@@ -608,8 +607,7 @@ namespace WebEcs
 		public void ClickDownloadButton()
 		{
 			this.Cursor       = new Cursor(Cursor.Current.Handle);
-			Point p           = Location;
-			Cursor.Position   = new Point(p.X + iDownloadButtonX, Location.Y + iDownloadButtonY);
+			Cursor.Position   = new Point(Location.X + iDownloadButtonX, Location.Y + iDownloadButtonY);
 			Cursor.Clip       = new System.Drawing.Rectangle (Location, Size);
 
 			NativeWin32.mouse_event(NativeWin32.MouseEventFlags.LEFTDOWN | NativeWin32.MouseEventFlags.LEFTUP, 
@@ -620,8 +618,7 @@ namespace WebEcs
 		public void ClickIAcceptButton()
 		{
 			this.Cursor       = new Cursor(Cursor.Current.Handle);
-			Point p           = Location;
-			Cursor.Position   = new Point(p.X + iIAcceptButtonX, Location.Y + iIAcceptButtonY);
+			Cursor.Position   = new Point(Location.X + iIAcceptButtonX, Location.Y + iIAcceptButtonY);
 			Cursor.Clip       = new System.Drawing.Rectangle (Location, Size);
 
 			NativeWin32.mouse_event(NativeWin32.MouseEventFlags.LEFTDOWN | NativeWin32.MouseEventFlags.LEFTUP, 
@@ -633,8 +630,7 @@ namespace WebEcs
 		{
 			// 5. Go back to downloadfile list page to select next report
 			this.Cursor       = new Cursor(Cursor.Current.Handle);
-			Point p           = Location;
-			Cursor.Position   = new Point(p.X + iBackLinkX, Location.Y + iBackLinkY);
+			Cursor.Position   = new Point(Location.X + iBackLinkX, Location.Y + iBackLinkY);
 			Cursor.Clip       = new System.Drawing.Rectangle (Location, Size);
 
 			NativeWin32.mouse_event(NativeWin32.MouseEventFlags.LEFTDOWN | NativeWin32.MouseEventFlags.LEFTUP, 
@@ -644,8 +640,7 @@ namespace WebEcs
 		public void LogOutFromWebsite()
 		{
 			this.Cursor       = new Cursor(Cursor.Current.Handle);
-			Point p           = Location;
-			Cursor.Position   = new Point(p.X + iLogOffX, Location.Y + iLogOffY);
+			Cursor.Position   = new Point(Location.X + iLogOffX, Location.Y + iLogOffY);
 			Cursor.Clip       = new System.Drawing.Rectangle (Location, Size);
 
 			NativeWin32.mouse_event(NativeWin32.MouseEventFlags.LEFTDOWN | NativeWin32.MouseEventFlags.LEFTUP, 

@@ -180,8 +180,6 @@ namespace WebEcs {
 											// we can finally get to the file data
 											string sOuterHTML		= htmlElement4.outerHTML;
 											string sOuterText		= htmlElement4.outerText;
-											string sInnerHTML		= htmlElement4.innerHTML;
-											string sInnerText		= htmlElement4.innerText;
 
 											// A date cell must contain both the ERA type and a
 											// display date from htDateList, each compared ignoring
@@ -210,11 +208,10 @@ namespace WebEcs {
 												// for another date cell.
 												if (sOuterHTML != null && sOuterHTML.ToUpper().Contains(sSearchText.ToUpper())) {
 													// retrieve the file from the select link
-													string sHtmlSource	= sOuterHTML;
 													// The file id is the text between btnSelect('i and
 													// the next '), e.g. btnSelect('iABC') gives ABC.
-													int iPos			= sHtmlSource.ToUpper().IndexOf(sSearchText.ToUpper(), StringComparison.Ordinal);
-													string sSubString	= sHtmlSource.Substring(iPos + "btnSelect('i".Length);
+													int iPos			= sOuterHTML.ToUpper().IndexOf(sSearchText.ToUpper(), StringComparison.Ordinal);
+													string sSubString	= sOuterHTML.Substring(iPos + sSearchText.Length);
 													int iPos2			= sSubString.IndexOf("')");
 													string sFile		= sSubString.Substring(0, iPos2);
 													// Hashtable.Add throws on a file id already in
@@ -284,7 +281,6 @@ namespace WebEcs {
 											// we can finally get to the file data
 											string sOuterHTML		= htmlElement4.outerHTML;
 											string sOuterText		= htmlElement4.outerText;
-											string sInnerHTML		= htmlElement4.innerHTML;
 											string sInnerText		= htmlElement4.innerText;
 
 											if (bFileDate == false) {
@@ -385,9 +381,8 @@ namespace WebEcs {
 												string sSearchText = "btnSelect('i";
 												if (sOuterHTML != null && sOuterHTML.ToUpper().Contains(sSearchText.ToUpper())) {
 													// retrieve the file from the select link
-													string sHtmlSource	= sOuterHTML;
-													int iPos			= sHtmlSource.ToUpper().IndexOf(sSearchText.ToUpper(), StringComparison.Ordinal);
-													string sSubString	= sHtmlSource.Substring(iPos + "btnSelect('i".Length);
+													int iPos			= sOuterHTML.ToUpper().IndexOf(sSearchText.ToUpper(), StringComparison.Ordinal);
+													string sSubString	= sOuterHTML.Substring(iPos + sSearchText.Length);
 													int iPos2			= sSubString.IndexOf("')");
 													string sFile		= sSubString.Substring(0, iPos2);
 													// Add throws on a file id already present; the

@@ -9,7 +9,6 @@ namespace mshtml {
 	public interface IHTMLElement {
 		string tagName { get; }
 		string id { get; }
-		string innerHTML { get; }
 		string innerText { get; set; }
 		string outerHTML { get; }
 		string outerText { get; set; }
