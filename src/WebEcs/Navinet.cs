@@ -178,10 +178,10 @@ namespace WebEcs
 			}
 
 			main.WriteCaptureFile("iDpiX = " + iDpiX 
-						   + ", iDpiY = " + iDpiY + "", 0);
+						   + ", iDpiY = " + iDpiY, 0);
 
 			main.WriteCaptureFile("iTransactionPageButtonX = " + iTransactionPageButtonX 
-						   + ", iTransactionPageButtonY = " + iTransactionPageButtonY + "", 0);
+						   + ", iTransactionPageButtonY = " + iTransactionPageButtonY, 0);
 
 
 			// Runs before navigation so the download directory holds only files fetched in this
@@ -732,7 +732,7 @@ namespace WebEcs
 				{
 					main.WriteActivityFile("ECS report file '" + sValue + "' downloaded");
 					main.iFilesDownloaded = main.iFilesDownloaded +1;
-					main.WriteCaptureFile(("" + main.iFilesDownloaded + " Files have now been downloaded"), 0);
+					main.WriteCaptureFile(main.iFilesDownloaded + " Files have now been downloaded", 0);
 				}
 
 				// Wait for downloading file list to occur, get ready to click button on page for next time (5 Seconds)
@@ -813,7 +813,7 @@ namespace WebEcs
 				{
 					main.WriteActivityFile("ECS report file '" + sValue + "' downloaded");
 					main.iFilesDownloaded = main.iFilesDownloaded +1;
-					main.WriteCaptureFile(("" + main.iFilesDownloaded + " Files have now been downloaded"), 0);
+					main.WriteCaptureFile(main.iFilesDownloaded + " Files have now been downloaded", 0);
 				}
 
 

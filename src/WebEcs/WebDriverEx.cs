@@ -147,7 +147,7 @@ namespace WebEcs {
 
 			// get the html document
 			IHTMLDocument2 htmlDocument2 = GetDocument2FromFrame(sFrameName);
-			WriteCaptureLogMessage("htmlDocument2.title is " + htmlDocument2.title + "");
+			WriteCaptureLogMessage("htmlDocument2.title is " + htmlDocument2.title);
 			IHTMLElementCollection htmlElementCollection = htmlDocument2.all;
 			System.Collections.IEnumerator enumerator = htmlElementCollection.GetEnumerator();
 
@@ -248,7 +248,7 @@ namespace WebEcs {
 
 			// get the html document
 			IHTMLDocument2 htmlDocument2 = GetDocument2FromFrame(sFrameName);
-			WriteCaptureLogMessage("htmlDocument2.title is " + htmlDocument2.title + "");
+			WriteCaptureLogMessage("htmlDocument2.title is " + htmlDocument2.title);
 			IHTMLElementCollection htmlElementCollection = htmlDocument2.all;
 			System.Collections.IEnumerator enumerator = htmlElementCollection.GetEnumerator();
 
@@ -417,7 +417,7 @@ namespace WebEcs {
 
 			// get the html document
 			HTMLDocument htmlDocument = (HTMLDocument) webMain.Document.DomDocument;
-			IHTMLElementCollection htmlElementCollection = ((DispHTMLDocument) htmlDocument).all;
+			IHTMLElementCollection htmlElementCollection = htmlDocument.all;
 			System.Collections.IEnumerator enumerator = htmlElementCollection.GetEnumerator();
 
 			#region Loop through elements in collection

@@ -65,8 +65,8 @@ namespace WebEcs {
 						// A new DateTimeFormatInfo is culture-invariant, so month names are
 						// English on any machine.
 						DateTimeFormatInfo mfi = new DateTimeFormatInfo();
-						string strMonthName = mfi.GetMonthName(Convert.ToInt32(sMonth)).ToString();
-						sDisplayDateString = strMonthName + " " + sDay + ", " + sYear + "";
+						string strMonthName = mfi.GetMonthName(Convert.ToInt32(sMonth));
+						sDisplayDateString = strMonthName + " " + sDay + ", " + sYear;
 						htDateRange.Add(sDisplayDateString, sCompareDateString);
 						WriteCaptureFile("Added date '" + sDisplayDateString + "' and '" + sCompareDateString + "' to the search table");
 					}
@@ -92,8 +92,8 @@ namespace WebEcs {
 							sCompareDateString = "-" + sMonth + sDay + "-";
 
 						DateTimeFormatInfo mfi = new DateTimeFormatInfo();
-						string strMonthName = mfi.GetMonthName(Convert.ToInt32(sMonth)).ToString();
-						sDisplayDateString = strMonthName + " " + sDay + ", " + sYear + "";
+						string strMonthName = mfi.GetMonthName(Convert.ToInt32(sMonth));
+						sDisplayDateString = strMonthName + " " + sDay + ", " + sYear;
 						htDateRange.Add(sDisplayDateString, sCompareDateString);
 						WriteCaptureFile("Added date '" + sDisplayDateString + "' and '" + sCompareDateString + "' to the search table");
 					}
