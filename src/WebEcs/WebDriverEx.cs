@@ -291,7 +291,7 @@ namespace WebEcs {
 													// name does not start a group.
 													if (sInnerText != null && (sInnerText.Contains("January") || sInnerText.Contains("February") || sInnerText.Contains("March") || sInnerText.Contains("April") || sInnerText.Contains("May") || sInnerText.Contains("June") || sInnerText.Contains("July") || sInnerText.Contains("August") || sInnerText.Contains("September") || sInnerText.Contains("October") || sInnerText.Contains("November") || sInnerText.Contains("December"))) {
 														// second part of the date is the full display date
-														string sHTML = sInnerText.Substring(sInnerText.IndexOf("-") + 2);
+														string sDisplayDate = sInnerText.Substring(sInnerText.IndexOf("-") + 2);
 														bFileDate = true;
 
 														// get the actual month
@@ -348,8 +348,8 @@ namespace WebEcs {
 														}
 
 														// get the rest of the date (2008, etc)
-														string sSubMonthString		= sHTML.Substring(sHTML.IndexOf(sSearchMonthString) + (sSearchMonthString.Length + 1));
-														// sHTML starts two characters after the first '-',
+														string sSubMonthString		= sDisplayDate.Substring(sDisplayDate.IndexOf(sSearchMonthString) + (sSearchMonthString.Length + 1));
+														// sDisplayDate starts two characters after the first '-',
 														// so 'X - January 5, 2008' gives 'January 5, 2008'.
 														// Skipping the month name and one space leaves '5,
 														// 2008': the day is '5' and the year is everything

@@ -17,16 +17,16 @@ namespace WebEcs {
 				int iStartDate = Convert.ToInt32(sDownloadFrom);
 				int iEndDate = Convert.ToInt32(sDownloadThru);
 				
-				bool bForwardSearch = false;
+				bool bYearEndAhead = false;
 				// MMDDYYYY compares month first, so a start above the end means the range crosses
 				// a year end, e.g. 12152008 to 1152009; the stop test waits until the year rolls
 				// over.
 				if (iStartDate > iEndDate)
-					bForwardSearch = true;
+					bYearEndAhead = true;
 
 				for (int i = 0; i < 500; i++) {
 					WriteCaptureFile("Date counter is '" + iStartDate);
-					if (bForwardSearch == false && iStartDate > iEndDate) {
+					if (bYearEndAhead == false && iStartDate > iEndDate) {
 						WriteCaptureFile("Max date counter is " + iStartDate + " search array complete");
 						break;
 					}
@@ -99,12 +99,12 @@ namespace WebEcs {
 					}
 
 					// Adding 10000 moves one day, 1152008 to 1162008; day 31 closes every month.
-					if (sMonth.Equals("12") && sDay.Equals("31") && bForwardSearch == true) {
+					if (sMonth.Equals("12") && sDay.Equals("31") && bYearEndAhead == true) {
 						// 12312008 becomes 1012009: year up one, month 12 to 1, day 31 to 1.
 						iStartDate++;
 						iStartDate -= 1000000*11;
 						iStartDate -= 300000;
-						bForwardSearch = false;
+						bYearEndAhead = false;
 					}
 
 					else if (sDay.Equals("31")) {
