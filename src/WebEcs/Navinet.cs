@@ -486,7 +486,7 @@ namespace WebEcs
 			}
 		}
 		
-		// 3. Submit site ID and report type to get file listings
+		// Submit site ID and report type to get file listings
 		public void SearchForReports()
 		{
 			try
@@ -522,7 +522,7 @@ namespace WebEcs
 			}
 		}
 
-		// 1. Empty the download folder
+		// Empty the download folder
 		public void EmptyDownloadFolder()
 		{
 			System.IO.DirectoryInfo directory = new System.IO.DirectoryInfo(main.webScript.sDownloadDirectory);
@@ -542,7 +542,7 @@ namespace WebEcs
 			}
 		}
 
-		// 4. Generate all available downloadable files
+		// Generate all available downloadable files
 		public void GenerateDownloadFileList()
 		{
 			try
@@ -588,7 +588,7 @@ namespace WebEcs
 			}
 		}
 
-		// 5. Select report by row after downloadfilelist loop complete
+		// Select report by row after downloadfilelist loop complete
 		public void SelectReportByRow()
 		{
 			// Rows are 25 pixels apart and iViewerFileNumber is 1-based, so row 1 adds 0 and row 3
@@ -603,7 +603,7 @@ namespace WebEcs
 				Cursor.Position.X, Cursor.Position.Y,	0, 0);
 		}
 
-		// 8. Download file selected after clicking select button
+		// Download file selected after clicking select button
 		public void ClickDownloadButton()
 		{
 			this.Cursor       = new Cursor(Cursor.Current.Handle);
@@ -614,7 +614,7 @@ namespace WebEcs
 				Cursor.Position.X, Cursor.Position.Y,	0, 0);
 		}
 
-		// 9. Accept download button for file selected after clicking select button
+		// Accept download button for file selected after clicking select button
 		public void ClickIAcceptButton()
 		{
 			this.Cursor       = new Cursor(Cursor.Current.Handle);
@@ -625,10 +625,10 @@ namespace WebEcs
 				Cursor.Position.X, Cursor.Position.Y,	0, 0);
 		}
 
-		// 5. Go back to listing to select next from list
+		// Go back to listing to select next from list
 		public void GoBackToListing()
 		{
-			// 5. Go back to downloadfile list page to select next report
+			// Go back to downloadfile list page to select next report
 			this.Cursor       = new Cursor(Cursor.Current.Handle);
 			Cursor.Position   = new Point(Location.X + iBackLinkX, Location.Y + iBackLinkY);
 			Cursor.Clip       = new System.Drawing.Rectangle (Location, Size);
@@ -636,7 +636,7 @@ namespace WebEcs
 			NativeWin32.mouse_event(NativeWin32.MouseEventFlags.LEFTDOWN | NativeWin32.MouseEventFlags.LEFTUP, 
 				Cursor.Position.X, Cursor.Position.Y,	0, 0);
 		}
-		// 5. Logout and close Viewer
+		// Logout and close Viewer
 		public void LogOutFromWebsite()
 		{
 			this.Cursor       = new Cursor(Cursor.Current.Handle);
