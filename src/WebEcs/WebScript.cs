@@ -1,6 +1,3 @@
-using System.Windows.Forms;
-using WebEcs;
-
 namespace WebEcs
 {
     public class WebScript
